@@ -1,0 +1,32 @@
+using UnityEngine;
+
+// This class is supposed to be inherited by classes providing gameplay API in a format of
+// an external server or an offline path. Having this allows us to seamlessly switch between
+// server and path, as well as mock server requests with dummy responces during testing.
+public abstract class AGameplayAPI : MonoBehaviour
+{
+    /// <summary>
+    /// Both structs carry the same fields; the delegate takes the request shape.
+    /// </summary>
+    public delegate void GetCategoriesCallback(MoveRequestStruct request);
+
+    [System.Serializable]
+    public struct MoveResponceStruct
+    {
+        public bool success;
+        public string message;
+        public int nextOrder;
+    }
+    [System.Serializable]
+    public struct MoveRequestStruct
+    {
+        public bool success;
+        public string message;
+        public int nextOrder;
+    }
+
+    /// <summary>
+    /// Each subclass provides its own way of sending a move, server or offline.
+    /// </summary>
+    protected abstract void Move(MoveRequestStruct request, GetCategoriesCallback callback);
+}
