@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DG.Tweening;
 using UnityEngine.Advertisements;
 using Random = UnityEngine.Random;
 using SimpleSQL;

@@ -1,0 +1,6 @@
+namespace RuntimeUnitTestToolkit
+{
+    public class MyEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ScriptableAnimation
+{
+    public interface IAction
+    {
+    }
+}
