@@ -229,7 +229,8 @@ public class DatabaseManager : MonoBehaviour
     }
     public WordSchema GetWordByChar(int charId, string word)
     {
-        return GetWordService(GameManager.Settings.lang, charId).GetWord(word);
+        // A first letter without a word database (not a capital of the language) finds no word.
+        return GetWordService(GameManager.Settings.lang, charId)?.GetWord(word);
     }
     public WordSchema GetWordByChar(int charId, int id)
     {

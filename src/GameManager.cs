@@ -86,9 +86,8 @@ public class GameManager : MonoBehaviour
         if (string.IsNullOrEmpty(word)) return Refuse(player, "no word");
 
         var letter = NeededLetter();
-        var first = char.ToUpper(word[0]);
-        if (letter != '\0' && first != letter) return Refuse(player, "the word must start with " + letter);
-        var found = DatabaseManager.singleton.GetWordService(settings.lang, first) == null ? null : DatabaseManager.singleton.GetWord(word);
+        if (letter != '\0' && char.ToUpper(word[0]) != letter) return Refuse(player, "the word must start with " + letter);
+        var found = DatabaseManager.singleton.GetWord(word);
         if (found == null) return Refuse(player, "no such word: " + word);
 
         DatabaseManager.singleton.DeleteWord(found);

@@ -116,8 +116,8 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>The host's resources folder: Resources beside the program, unless the host sets another.</summary>
-        public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        /// <summary>The host's resources folder: Resources beside the program.</summary>
+        static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object, new()
         {
