@@ -141,7 +141,7 @@ public class API : MonoBehaviour
                       var json = responce.downloadHandler.text;
                       json.FromJSON<GetWordsResponce>((o) =>
                       {
-                          callback.Invoke(null, o.words);
+                          callback.Invoke(o == null ? "unknown error" : null, o?.words);
                       });
                   }, (error) =>
                   {
@@ -161,7 +161,7 @@ public class API : MonoBehaviour
                            var json = responce.downloadHandler.text;
                            json.FromJSON<GetCategoriesResponce>((o) =>
                            {
-                               callback.Invoke(null, o.categories);
+                               callback.Invoke(o == null ? "unknown error" : null, o?.categories);
                            });
                        }, (error) =>
                        {
@@ -189,9 +189,7 @@ public class API : MonoBehaviour
                       var json = responce.downloadHandler.text;
                       json.FromJSON<CreateGameResponce>((o) =>
                       {
-                          // This logs o.remoteGameId before the null check on the next line, so a
-                          // null o throws here first.
-                          Debug.Log(o.remoteGameId);
+                          Debug.Log(o?.remoteGameId);
                           // A response that doesn't parse into an object is reported as an error.
                           callback.Invoke(o == null ? "unknown error" : null, o);
                       });

@@ -208,9 +208,9 @@ public class DatabaseManager : MonoBehaviour
     {
         word = word.ToUpper();
 
-        // A trailing hard or soft sign is dropped before the lookup, and the first letter's code
-        // is the database key.
-        if (word[word.Length - 1] == 'Ъ' || word[word.Length - 1] == 'Ь')
+        // A trailing hard or soft sign is dropped before the lookup, unless it is the whole word,
+        // and the first letter's code is the database key.
+        if (word.Length > 1 && (word[word.Length - 1] == 'Ъ' || word[word.Length - 1] == 'Ь'))
             word = word.Remove(word.Length - 1);
 
         // The key is the character code, so it matches the asset numbering only if those use the
@@ -340,9 +340,9 @@ public class DatabaseManager : MonoBehaviour
     }
     public GamePlayersSchema FindNextGamePlayer(GameSchema game)
     {
-        // Takes the first live player with an order above the current one; if none, wraps to the
-        // first live player with an order of 0 or more, giving null when no live player remains.
-        var livePlayers = dataService.GetLivePlayersCount(game);
+        // Takes the live player with the lowest order above the current one; if none, wraps to the
+        // live player with the lowest order of 0 or more, giving null when no live player remains.
+        var livePlayers = dataService.GetLivePlayersCount(game).OrderBy(x => x.Order);
         return
         livePlayers.Where(x => x.Order > game.CurrentUserOrder)
         .FirstOrDefault() ?? livePlayers.Where(x => x.Order > -1).FirstOrDefault();

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -63,6 +65,7 @@ public class GameTests
         Assert.False(game.Move(you, ""));
         Assert.False(game.Move(you, "НЕТТАКОГО"));
         Assert.False(game.Move(you, "hello"));
+        Assert.False(game.Move(you, "ь"));
         Assert.Equal(0, current.CurrentUserOrder);
 
         Assert.True(game.Move(you, "австрияь"));
@@ -113,19 +116,22 @@ public class GameTests
     {
         var game = Host.BuildScene();
         Scene.RunFrame();
-        var players = new[] { "a", "b", "c" }.Select(id => new PlayerModel { id = id, name = id }).ToList();
+        var players = new[] { "a", "b", "c", "d" }.Select(id => new PlayerModel { id = id, name = id }).ToList();
         Db.CreateGame(players, true, 0, "Free", 0, "ru");
         var current = game.GetCurrentGame;
 
-        Db.OrderPlayers(current.Id, new[] { new GameOrder { playerId = "a", order = 0 }, new GameOrder { playerId = "c", order = 1 } });
-        Assert.Equal(new[] { "a0", "c1" }, Db.GetGamePlayers(current.Id).Select(p => p.PlayerId + p.Order));
+        var orders = new[] { new GameOrder { playerId = "a", order = 2 }, new GameOrder { playerId = "c", order = 0 }, new GameOrder { playerId = "d", order = 1 } };
+        Db.OrderPlayers(current.Id, orders);
+        Assert.Equal(new[] { "a2", "c0", "d1" }, Db.GetGamePlayers(current.Id).Select(p => p.PlayerId + p.Order));
 
-        current.CurrentUserOrder = 1;
-        Assert.Equal("a", Db.FindNextGamePlayer(current).PlayerId);
+        current.CurrentUserOrder = 0;
+        Assert.Equal("d", Db.FindNextGamePlayer(current).PlayerId);
+        current.CurrentUserOrder = 2;
+        Assert.Equal("c", Db.FindNextGamePlayer(current).PlayerId);
 
         Db.LeavePlayer(players[0], current.Id);
         Assert.Null(Db.FindPlayerById(current, "a"));
-        Assert.Equal(1, Db.GetLivePlayersCount(current));
+        Assert.Equal(2, Db.GetLivePlayersCount(current));
     }
 
     [Fact]
@@ -138,6 +144,21 @@ public class GameTests
         API.instance.CreateGame(request, (error, data) => unreachable = error);
         RunFramesUntil(() => unreachable != null);
         Assert.Equal("unknown error", unreachable);
+
+        // A server whose answers don't parse into the reply reports an error, not a success.
+        var errors = new List<string>();
+        using (var nullServer = new HttpListener())
+        {
+            nullServer.Prefixes.Add("http://127.0.0.1:4444/");
+            nullServer.Start();
+            for (var i = 0; i < 3; i++)
+                nullServer.GetContextAsync().ContinueWith(t => { t.Result.Response.OutputStream.Write(Encoding.UTF8.GetBytes("null")); t.Result.Response.Close(); });
+            API.instance.CreateGame(request, (error, data) => errors.Add(error));
+            API.instance.GetWords((error, data) => errors.Add(error));
+            API.instance.GetCategories((error, data) => errors.Add(error));
+            RunFramesUntil(() => errors.Count == 3);
+        }
+        Assert.All(errors, error => Assert.Equal("unknown error", error));
 
         new Thread(() => Assembly.Load("GameServer").EntryPoint.Invoke(null, new object[] { new string[0] })) { IsBackground = true }.Start();
         RunFramesUntil(() => { try { new TcpClient("127.0.0.1", 4444).Dispose(); return true; } catch (SocketException) { return false; } });
