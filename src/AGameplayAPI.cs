@@ -5,10 +5,7 @@ using UnityEngine;
 // server and path, as well as mock server requests with dummy responces during testing.
 public abstract class AGameplayAPI : MonoBehaviour
 {
-    /// <summary>
-    /// Both structs carry the same fields; the delegate takes the request shape.
-    /// </summary>
-    public delegate void GetCategoriesCallback(MoveRequestStruct request);
+    public delegate void MoveCallback(MoveResponceStruct responce);
 
     [System.Serializable]
     public struct MoveResponceStruct
@@ -28,5 +25,5 @@ public abstract class AGameplayAPI : MonoBehaviour
     /// <summary>
     /// Each subclass provides its own way of sending a move, server or offline.
     /// </summary>
-    protected abstract void Move(MoveRequestStruct request, GetCategoriesCallback callback);
+    protected abstract void Move(MoveRequestStruct request, MoveCallback callback);
 }
