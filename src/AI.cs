@@ -75,7 +75,6 @@ public class AI
 									// Sleeps on a thread-pool thread; ObserveOnMainThread brings
 									// the result back to Unity's thread.
 									System.Threading.Thread.Sleep(time * 1000);
-									return;
 								})
 								 .ObserveOnMainThread();
 		canselMove = observer.Subscribe(_ =>
@@ -85,12 +84,12 @@ public class AI
 		});
 	}
 
-	public void Init(GameManager manager, float m_quality)
+	public void Init(GameManager manager, float quality)
 	{
 		this.manager = manager;
 		var icon = Resources.Load<Texture2D>($"{index}");
 		m_player = new PlayerModel() { id = id, name = name, icon = icon };
-		this.quality = m_quality;
+		this.quality = quality;
 		// Quality picks a point between the move limits: with min 4, max 10 and quality 0.5 the
 		// limit is 7; the int cast truncates.
 		maxMoveCount = (int)Mathf.Lerp(manager.settings.minAIMoveCount, manager.settings.maxAIMoveCount, this.quality);
@@ -107,8 +106,7 @@ public class AI
 			return;
 		}
 
-		WordSchema word = null;
-		word = manager.GetWordAI();
+		var word = manager.GetWordAI();
 
 		// A null word means no word is left to play, so the AI gives up.
 		if (word == null)

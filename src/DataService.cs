@@ -88,22 +88,18 @@ public class DataService : UnityEngine.MonoBehaviour
     public WordSchema GetWord(int id)
     {
         bool error;
-        var query = dbManager.QueryFirstRecord<WordSchema>(out error, "SELECT  *  FROM  WordSchema" + "  WHERE Id = ?;", id);
-        return query;
+        return dbManager.QueryFirstRecord<WordSchema>(out error, "SELECT  *  FROM  WordSchema" + "  WHERE Id = ?;", id);
     }
     public WordSchema GetWord(string word)
     {
         bool error;
-        var query = dbManager.QueryFirstRecord<WordSchema>(out error, "SELECT  *  FROM  WordSchema" + "  WHERE Text = ?;", word);
-        return query;
+        return dbManager.QueryFirstRecord<WordSchema>(out error, "SELECT  *  FROM  WordSchema" + "  WHERE Text = ?;", word);
     }
     public WordSchema GetWord(GameSchema game)
     {
         // Picks one random word of the game's category; no match gives no record.
-        var temp = "select * from WordSchema" + " where WordSchema.Category =? ORDER BY RANDOM() LIMIT 1;";
         bool error;
-        var query = dbManager.QueryFirstRecord<WordSchema>(out error, temp, game.Category);
-        return query;
+        return dbManager.QueryFirstRecord<WordSchema>(out error, "select * from WordSchema" + " where WordSchema.Category =? ORDER BY RANDOM() LIMIT 1;", game.Category);
     }
     public long GetLastInsertId()
     {
@@ -112,16 +108,14 @@ public class DataService : UnityEngine.MonoBehaviour
 
     public void LeavePlayer(PlayerModel player, int gameId)
     {
-        var temp = "delete from GamePlayersSchema where GamePlayersSchema.GameId = ? and GamePlayersSchema.PlayerId = ?;";
-        dbManager.Query<object>(temp, gameId, player.id);
+        dbManager.Query<object>("delete from GamePlayersSchema where GamePlayersSchema.GameId = ? and GamePlayersSchema.PlayerId = ?;", gameId, player.id);
     }
 
     public List<GamePlayersSchema> GetPlayers(int gameId)
     {
         // The id is joined into the SQL text instead of bound as a parameter; it is an int, so
         // only digits and a sign can appear.
-        var res = dbManager.Query<GamePlayersSchema>("SELECT  *  FROM  GamePlayersSchema" + "  WHERE  GameId = " + gameId + ";");
-        return res;
+        return dbManager.Query<GamePlayersSchema>("SELECT  *  FROM  GamePlayersSchema" + "  WHERE  GameId = " + gameId + ";");
     }
     public void _Update(object o)
     {
@@ -134,29 +128,24 @@ public class DataService : UnityEngine.MonoBehaviour
     public List<GamePlayersSchema> GetLivePlayersCount(GameSchema currentGame)
     {
         // Live means IsLose is 0; despite the name this returns the rows, not a count.
-        var epic = "SELECT  *  FROM  GamePlayersSchema" + "  WHERE  GameId =?" + "  and IsLose = 0;";
-        var query = dbManager.Query<GamePlayersSchema>(epic, currentGame.Id);
-        return query;
+        return dbManager.Query<GamePlayersSchema>("SELECT  *  FROM  GamePlayersSchema" + "  WHERE  GameId =?" + "  and IsLose = 0;", currentGame.Id);
     }
 
     public GamePlayersSchema FindPlayerByOrder(GameSchema game, int order)
     {
         bool error;
         // Order is quoted with backticks because it is an SQL keyword.
-        var query = dbManager.QueryFirstRecord<GamePlayersSchema>(out error, "SELECT  *  FROM  GamePlayersSchema" + "  WHERE GameId=?" + "  and `Order`=? ;", game.Id, order);
-        return query;
+        return dbManager.QueryFirstRecord<GamePlayersSchema>(out error, "SELECT  *  FROM  GamePlayersSchema" + "  WHERE GameId=?" + "  and `Order`=? ;", game.Id, order);
     }
     public GamePlayersSchema FindPlayerById(GameSchema game, string id)
     {
         bool error;
-        var query = dbManager.QueryFirstRecord<GamePlayersSchema>(out error, "SELECT  *  FROM  GamePlayersSchema" + "  WHERE GameId=? and PlayerId=?;", game.Id, id);
-        return query;
+        return dbManager.QueryFirstRecord<GamePlayersSchema>(out error, "SELECT  *  FROM  GamePlayersSchema" + "  WHERE GameId=? and PlayerId=?;", game.Id, id);
     }
     public GameSchema GetGame(int id)
     {
         bool error;
-        var query = dbManager.QueryFirstRecord<GameSchema>(out error, "SELECT  *  FROM  GameSchema" + "  WHERE Id=? ;", id);
-        return query;
+        return dbManager.QueryFirstRecord<GameSchema>(out error, "SELECT  *  FROM  GameSchema" + "  WHERE Id=? ;", id);
     }
 
     public void CreateTable<T>()

@@ -330,7 +330,7 @@ public class DatabaseManager : MonoBehaviour
             }
             else
             {
-                dataService.Delete((object)item);
+                dataService.Delete(item);
             }
         }
     }

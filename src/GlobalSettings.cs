@@ -19,8 +19,7 @@ public static class GlobalSettings
         {
             // Equals is an ordinal, case-sensitive match, so the category text must match the key
             // exactly.
-            var pares = Categories.Single(c => c.Key.Equals(text));
-            return pares.Value;
+            return Categories.Single(c => c.Key.Equals(text)).Value;
         }
         catch
         {
